@@ -1,0 +1,26 @@
+using UnityEngine;
+
+/// <summary>
+/// Counts every collider entering the trigger and records the player's arrival order.
+/// </summary>
+public class FinishPoint : MonoBehaviour {
+    int i;
+    public int player;
+
+	// Use this for initialization
+	void Start () {
+        i = 0;
+    }
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+    void OnTriggerEnter(Collider other)
+    {
+        // Counted before the tag check, so any earlier arrival pushes the player's place above 1.
+        i++;
+        if (other.gameObject.tag == "Player")
+            player = i;
+    }
+}
