@@ -46,8 +46,8 @@ public class FailPanel : MonoBehaviour
     void OnEnable()
     {
         Debug.Log(reviveTime);
-        // The revive costs 50 from the "C" key, which defaults to 200.
-        if (PlayerPrefs.GetInt("C", 200) >= 50)
+        // The revive costs 50 from the "coins" key, which defaults to 200.
+        if (PlayerPrefs.GetInt("coins", 200) >= 50)
         {
             suviveButton.interactable = true;
         }
@@ -78,12 +78,12 @@ public class FailPanel : MonoBehaviour
         
         // No balance check here. It relies on the button having been interactable only with at
         // least 50.
-        PlayerPrefs.SetInt("C", PlayerPrefs.GetInt("C", 200) - 50);
-        GameSetting.coinsCount.text = PlayerPrefs.GetInt("C", 200).ToString();
+        PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins", 200) - 50);
+        GameSetting.coinsCount.text = PlayerPrefs.GetInt("coins", 200).ToString();
 
-        // Plays the dark-then-light fade without loading a scene.
+        // Plays the dark-then-light fade without loading a scene, over the revive.
         Com_Fade.bl_darkToLight = true;
-        
+        GameManager.instance.Resurgence();
     }
     public void Skip()
     {

@@ -202,6 +202,8 @@ public class GameManager : MonoBehaviour
         menu.SetActive(true);
         explosion.SetActive(false);
         readyTimePanel.SetActive(true);
+        // The shop may have replaced the car since Start.
+        playerScript = GameObject.FindGameObjectWithTag("Player").GetComponent<LastPlayerScript>();
         // Control and speed 70 are granted only after the countdown ends.
         StartCoroutine(ReadyCountDown(() => {
             GameObject.FindObjectOfType<LastPlayerScript>().gameOver = false;
@@ -331,7 +333,7 @@ public class GameManager : MonoBehaviour
         menu.SetActive(false);
         explosion.SetActive(false);
 
-        // Writes to "coins", a different key from the "C" that SucceedPanel uses.
+        // "coins" is the one key for coins, shared with the shop and both result panels.
         PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins", 200) + SetAward());
 
         // NextLevel reloads the scene, so succeed is reset on an object about to be discarded.
@@ -352,6 +354,7 @@ public class GameManager : MonoBehaviour
         carSelector.SetActive(false);
         loading.SetActive(false);
         gameCompleteUI.SetActive(false);
+        GameSetting.value = level.value;
         gameOverUI.SetActive(true);
         // Slider value 0–1 shown as a whole percent: 0.456 shows 45.
         resurgencePercentText.text = string.Format("已完成 {0} %", (int)(level.value * 100));
@@ -387,13 +390,13 @@ public class GameManager : MonoBehaviour
             {
                 GameSetting.escapeType = EscapeType.FailurePanel;
                 if (Com_Audio.bl_SetBgm) Com_Audio.BgAud.Play();
-                if (Com_Audio.bl_SetBgm) Com_Audio.ShotAud.enabled = true;
+                if (Com_Audio.bl_SetSounds) Com_Audio.ShotAud.enabled = true;
             }, () =>
             {
                 Resurgence();
                 if (Com_Audio.bl_SetBgm)
                     Com_Audio.BgAud.Play();
-                if (Com_Audio.bl_SetBgm)
+                if (Com_Audio.bl_SetSounds)
                     Com_Audio.ShotAud.enabled = true;
                 GameSetting.escapeType = EscapeType.Gaming;
             }));

@@ -34,6 +34,7 @@ public class GameSetting : MonoBehaviour {
         }
       
         GM = FindObjectOfType<GameManager>();
+        coinsCount = Gold.GetComponent<Text>();
     }
     private void DelayBannerAD()
     {

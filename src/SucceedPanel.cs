@@ -31,8 +31,8 @@ public class SucceedPanel : MonoBehaviour
             }, () =>
             {
                 // Coins default to 200 when unset, so a first grant stores 400.
-                PlayerPrefs.SetInt("C", PlayerPrefs.GetInt("C", 200) + 200);
-                GameSetting.coinsCount.text = PlayerPrefs.GetInt("C", 200).ToString();
+                PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins", 200) + 200);
+                GameSetting.coinsCount.text = PlayerPrefs.GetInt("coins", 200).ToString();
                 AdButton.interactable = false;
             }));
         }
@@ -45,16 +45,15 @@ public class SucceedPanel : MonoBehaviour
 
     /// <summary>
     /// Re-enables the ad button for the next showing, adds 50 coins, stores the next build index
-    /// under "L" and fades to the index after it.
+    /// under "L" and fades to it.
     /// </summary>
     public void NextDirectLy()
     {
         AdButton.interactable = true;
         this.gameObject.SetActive(false);
-        PlayerPrefs.SetInt("C", PlayerPrefs.GetInt("C", 200) + 50);
-        GameSetting.coinsCount.text = PlayerPrefs.GetInt("C", 200).ToString();
+        PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins", 200) + 50);
+        GameSetting.coinsCount.text = PlayerPrefs.GetInt("coins", 200).ToString();
         PlayerPrefs.SetInt("L", SceneManager.GetActiveScene().buildIndex + 1);
-        // "L" was just set to current+1, so this loads current+2.
-        Com_Fade.SetScene(PlayerPrefs.GetInt("L", SceneManager.GetActiveScene().buildIndex) + 1);
+        Com_Fade.SetScene(PlayerPrefs.GetInt("L", SceneManager.GetActiveScene().buildIndex));
     }
 }

@@ -11,9 +11,8 @@ public class WheelskidEnemy : MonoBehaviour {
 
     void Start () {
         skidMarkController = (Skidmarks)FindObjectOfType(typeof(Skidmarks));
-        // This binds to one object tagged "AI Player", so every instance follows that single car's
-        // slip.
-        player = GameObject.FindGameObjectWithTag("AI Player").GetComponent<AICarScript>();
+        // The car this wheel belongs to.
+        player = GetComponentInParent<AICarScript>();
 	}
 
     void LateUpdate()

@@ -104,6 +104,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
+        public bool playOnAwake = true;
         /// <summary>Every clip heard from this source, its own clip included, in order.</summary>
         public readonly List<AudioClip> Heard = new List<AudioClip>();
         public bool isPlaying { get; private set; }

@@ -13,7 +13,10 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void Invoke()
         {
-            foreach (UnityAction a in listeners.ToArray()) a();
+            // As in Unity, a listener's exception is logged and the others still run.
+            foreach (UnityAction a in listeners.ToArray())
+                try { a(); }
+                catch (System.Exception e) { Debug.LogException(e); }
         }
     }
 }
