@@ -138,9 +138,9 @@ public static class GameScene
     {
         // Audio first: its Awake hands the sources to every other script.
         var audio = Make("Com_Audio").AddComponent<Com_Audio>();
-        audio._bgAud = Make("Music", audio.transform).AddComponent<AudioSource>();
+        audio._bgAud = Make("BgAudio", audio.transform).AddComponent<AudioSource>();
         audio._bgAud.clip = new AudioClip("bgm");
-        audio._shotAud = Make("Sounds", audio.transform).AddComponent<AudioSource>();
+        audio._shotAud = Make("ShotAudio", audio.transform).AddComponent<AudioSource>();
         audio._shotAud.clip = new AudioClip("engine");
         audio.ac_button_ = new AudioClip("button");
         audio.ac_vectory_ = new AudioClip("victory");

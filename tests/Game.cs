@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Assets.Scripts.Common;
 using UnityEngine;
 using Xunit;
@@ -23,12 +24,14 @@ public class Game
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Folder);
         Console.SetError(Log);
         Host.Reset();
-        beforeStart?.Invoke();
+        // The game's static fields as a new process has them.
         Host.Platform = RuntimePlatform.LinuxPlayer;
         GameManager.isSettingsPanelOpen = false;
         GameSetting.escapeType = EscapeType.Ready;
         Com_Fade.bl_darkToLight = false;
+        typeof(Com_Fade).GetField("bl_aktiv", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         AndroidUtil._isAudit = false;
+        beforeStart?.Invoke();
         Host.RegisterScene(GameScene.Build);
         Host.LoadScene(0);
         Host.Step(Frame);

@@ -37,6 +37,7 @@ namespace Assets.Scripts.Common
                     if (isshow == 0)
                     {
                         adShowCount++;
+                        PlayerPrefs.SetInt("showRateCount", adShowCount);
                         // Past 5 shows, isShow is set and saved so the panel is not offered again.
                         if (adShowCount > 5)
                         {
