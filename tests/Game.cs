@@ -17,7 +17,8 @@ public class Game
 
     /// <param name="beforeStart">runs on the fresh save before the scene loads</param>
     /// <param name="folder">the save folder of an earlier start, for a second start</param>
-    public Game(Action beforeStart = null, string folder = null)
+    /// <param name="scene">another scene than the example's</param>
+    public Game(Action beforeStart = null, string folder = null, Action<int> scene = null)
     {
         Folder = folder ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Folder);
@@ -32,7 +33,7 @@ public class Game
         typeof(Com_Fade).GetField("bl_aktiv", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         AndroidUtil._isAudit = false;
         beforeStart?.Invoke();
-        Host.RegisterScene(GameScene.Build);
+        Host.RegisterScene(scene ?? GameScene.Build);
         Host.LoadScene(0);
         Host.Step(Frame);
     }
