@@ -76,14 +76,19 @@ public static class GameExtensions
         game.RunUntil(() => Game.Manager.started && Game.Player.speed == 70, 3f);
     }
 
-    /// <summary>Level 1 won with a tap before each of its two corners.</summary>
-    public static void Win(this Game game)
+    /// <summary>Level 1 driven with a tap before each of its two corners.</summary>
+    public static void DriveLevelOne(this Game game)
     {
         if (!Game.Manager.started) game.Start();
         game.RunUntil(() => Game.Player.transform.position.z >= 120);
         game.Tap();
         game.RunUntil(() => Game.Player.transform.position.x >= 140);
         game.Tap();
+    }
+
+    public static void Win(this Game game)
+    {
+        game.DriveLevelOne();
         game.RunUntil(() => Game.Manager.gameCompleteUI.activeSelf);
     }
 

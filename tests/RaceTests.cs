@@ -157,11 +157,7 @@ public class RaceTests
         var game = new Game();
         game.Start();
         AICars[0].transform.position = GameObject.FindGameObjectWithTag("Finish Point").transform.position;
-        game.Run(0.1f);
-        game.RunUntil(() => Game.Player.transform.position.z >= 120);
-        game.Tap();
-        game.RunUntil(() => Game.Player.transform.position.x >= 140);
-        game.Tap();
+        game.DriveLevelOne();
         game.RunUntil(() => Game.Manager.gameOverUI.activeSelf);
         Assert.True(Game.Manager.FailurePanel.activeSelf);
         Assert.False(Game.Manager.ResurgencePanel.activeSelf);
