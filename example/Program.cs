@@ -83,6 +83,14 @@ public static class Program
         GameManager gm = GameManager.instance;
         s.AppendLine($"started: {gm.started}  progress: {gm.level.value:F2}  escape: {GameSetting.escapeType}  timeScale: {Time.timeScale}");
         s.AppendLine("prefs: " + string.Join(", ", PlayerPrefs.All.OrderBy(p => p.Key).Select(p => p.Key + "=" + p.Value)));
+        if (heardFrom != Com_Audio.ShotAud) heard = 0;
+        heardFrom = Com_Audio.ShotAud;
+        s.AppendLine("sounds since the last show: " + string.Join(", ", Com_Audio.ShotAud.Heard.Skip(heard).Select(c => c.name))
+            + $"  (music {(Com_Audio.BgAud.isPlaying ? "playing" : "stopped")}, effects {(Com_Audio.ShotAud.enabled ? "on" : "off")})");
+        heard = Com_Audio.ShotAud.Heard.Count;
         return s.ToString();
     }
+
+    static int heard;
+    static AudioSource heardFrom;
 }
