@@ -17,7 +17,7 @@ namespace UnityEngine
         public static float timeScale = 1f;
     }
 
-    public enum KeyCode { None, Space, Escape, O, Y }
+    public enum KeyCode { Space, Escape, O, Y }
 
     public static class Input
     {
