@@ -105,7 +105,8 @@ public static class GameScene
             }
         }
         Vector3 last = path[path.Count - 1];
-        var finish = Box("FinishPoint", level.transform, last + Vector3.up, path.Count % 2 == 0 ? 0 : 90, new Vector3(RoadWidth, 6, 2), "Finish Point", true);
+        // The finish gate is tall enough for a revived car, which drives on 16 above the road.
+        var finish = Box("FinishPoint", level.transform, last + Vector3.up * 18, path.Count % 2 == 0 ? 0 : 90, new Vector3(RoadWidth, 40, 2), "Finish Point", true);
         finish.AddComponent<FinishPoint>();
         for (int a = 0; a < 2; a++)
         {

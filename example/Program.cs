@@ -80,6 +80,8 @@ public static class Program
             var car = player.GetComponent<LastPlayerScript>();
             s.AppendLine($"player: position {player.transform.position} heading {player.transform.eulerAngles.y:F1} speed {car.speed} gameOver {car.gameOver}");
         }
+        s.AppendLine("ai cars: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<AICarScript>().Select(ai => $"{ai.name} {ai.transform.position} heading {ai.transform.eulerAngles.y:F1}"))
+            + $"  skid marks {UnityEngine.Object.FindObjectOfType<Skidmarks>().Marks.Count}");
         GameManager gm = GameManager.instance;
         s.AppendLine($"started: {gm.started}  progress: {gm.level.value:F2}  escape: {GameSetting.escapeType}  timeScale: {Time.timeScale}");
         s.AppendLine("prefs: " + string.Join(", ", PlayerPrefs.All.OrderBy(p => p.Key).Select(p => p.Key + "=" + p.Value)));
