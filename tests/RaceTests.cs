@@ -215,9 +215,10 @@ public class RaceTests
     public void AnAdNotWatchedBringsTheAudioBackButNotTheSoundsWhenTheyAreOff()
     {
         var game = new Game();
+        game.Click("Settings");
+        game.Click("Sound");
+        game.Click("Close");
         game.Fall();
-        Com_Audio.bl_SetSounds = false;
-        Com_Audio.ShotAud.enabled = false;
         Host.Platform = RuntimePlatform.Android;
         game.Click("AdRevive");
         Assert.True(Com_Audio.BgAud.isPaused);
@@ -226,7 +227,6 @@ public class RaceTests
         Assert.False(Com_Audio.ShotAud.enabled);
         Assert.Equal(EscapeType.FailurePanel, GameSetting.escapeType);
         Assert.True(Game.Manager.ResurgencePanel.activeSelf);
-        Com_Audio.bl_SetSounds = true;
     }
 
     [Fact]
