@@ -68,7 +68,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-        static IEnumerable<GameObject> Active => Engine.objects.Where(o => o.activeInHierarchy).ToList();
+        internal static IEnumerable<GameObject> Active => Engine.objects.Where(o => o.activeInHierarchy).ToList();
         public static GameObject Find(string name) => Active.FirstOrDefault(o => o.name == name);
         public static GameObject FindGameObjectWithTag(string tag) => Active.FirstOrDefault(o => o.tag == tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Active.Where(o => o.tag == tag).ToArray();
@@ -201,7 +201,7 @@ namespace UnityEngine
             set
             {
                 localRot = Quaternion.Euler(value);
-                eulerHint = new Vector3(Wrap(value.x), Wrap(value.y), Wrap(value.z));
+                eulerHint = new Vector3(Mathf.WrapDegrees(value.x), Mathf.WrapDegrees(value.y), Mathf.WrapDegrees(value.z));
             }
         }
         bool WorldIsLocal => parentT == null || Quaternion.Angle(parentT.rotation, Quaternion.identity) == 0f;
@@ -209,12 +209,6 @@ namespace UnityEngine
         {
             get => WorldIsLocal ? localEulerAngles : rotation.eulerAngles;
             set { if (WorldIsLocal) localEulerAngles = value; else rotation = Quaternion.Euler(value); }
-        }
-        static float Wrap(float d)
-        {
-            d %= 360f;
-            if (d < 0) d += 360f;
-            return d >= 360f ? 0f : d;
         }
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 up => rotation * Vector3.up;

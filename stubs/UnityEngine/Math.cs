@@ -93,13 +93,7 @@ namespace UnityEngine
             set { this = Euler(value); }
         }
 
-        static float Wrap(double radians)
-        {
-            float d = (float)(radians * 180.0 / Math.PI);
-            d %= 360f;
-            if (d < 0) d += 360f;
-            return d >= 360f ? 0f : d;
-        }
+        static float Wrap(double radians) => Mathf.WrapDegrees((float)(radians * 180.0 / Math.PI));
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
@@ -171,6 +165,13 @@ namespace UnityEngine
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
         public static float Sin(float f) => (float)Math.Sin(f);
+        // Euler angles as Unity reads them back: 0 up to, not including, 360.
+        internal static float WrapDegrees(float d)
+        {
+            d %= 360f;
+            if (d < 0) d += 360f;
+            return d >= 360f ? 0f : d;
+        }
         public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
         public static float LerpAngle(float a, float b, float t)
         {

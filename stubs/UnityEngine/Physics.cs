@@ -61,8 +61,7 @@ namespace UnityEngine
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         internal static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
 
-        static List<Collider> Live() =>
-            Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<Collider>().Where(c => c.enabled).ToList();
+        static List<Collider> Live() => Engine.Find(typeof(Collider)).Cast<Collider>().Where(c => c.enabled).ToList();
 
         static float Axis(Vector3 v, int i) => i == 0 ? v.x : i == 1 ? v.y : v.z;
 
@@ -110,7 +109,7 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            foreach (Rigidbody r in Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<Rigidbody>().ToList())
+            foreach (Rigidbody r in Engine.Find(typeof(Rigidbody)).Cast<Rigidbody>())
                 if (!r.isKinematic && r.useGravity)
                 {
                     r.velocity += gravity * dt;
