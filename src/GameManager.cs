@@ -108,6 +108,8 @@ public class GameManager : MonoBehaviour
         menu.SetActive(false);
         carContainer.SetActive(false);
         explosion.SetActive(false);
+        // The static state outlives a reload by button, so the main menu sets it afresh.
+        GameSetting.escapeType = EscapeType.Ready;
 
         playerScript = GameObject.FindGameObjectWithTag("Player").GetComponent<LastPlayerScript>();
 
@@ -336,9 +338,8 @@ public class GameManager : MonoBehaviour
         // "coins" is the one key for coins, shared with the shop and both result panels.
         PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins", 200) + SetAward());
 
-        // NextLevel reloads the scene, so succeed is reset on an object about to be discarded.
+        // NextLevel reloads the scene, which gives the next level a fresh succeed.
         NextLevel();
-        succeed = false;
     }
 
 

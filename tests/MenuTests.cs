@@ -156,6 +156,19 @@ public class MenuTests
     }
 
     [Fact]
+    public void AfterAReloadByButtonTheBackKeyHandsTheExitToAndroid()
+    {
+        var game = new Game();
+        game.Win();
+        game.Click("Continue");
+        game.Run(0.1f);
+        Host.Key(KeyCode.Escape);
+        game.Run(0.1f);
+        Assert.Equal(1, Count(game, "actionCode:1302"));
+        Assert.Equal(2, PlayerPrefs.GetInt("Current Level"));
+    }
+
+    [Fact]
     public void TheBannerShowsFourSecondsAfterTheStartOutsideAudit()
     {
         var game = new Game();

@@ -236,6 +236,7 @@ public class RaceTests
         game.Win();
         game.Click("Continue");
         Assert.Equal(320, PlayerPrefs.GetInt("coins"));
+        Assert.Equal(1, PlayerPrefs.GetInt("rate_reqcount"));
         Assert.Equal(2, PlayerPrefs.GetInt("Current Level"));
         game.Run(0.1f);
         Assert.True(Game.Manager.levels[1].activeSelf);
@@ -255,6 +256,7 @@ public class RaceTests
         Assert.True(Game.Manager.mainMenu.activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("Current Level"));
         Assert.False(Game.Manager.started);
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
