@@ -43,6 +43,7 @@ public class CarSelector : MonoBehaviour
     public DOTweenAnimation move, scale, fade;
 
     float timeDown = 0;
+    Color buyColor;
     /// <summary>
     /// Keeps one instance. A later copy destroys its whole GameObject, not only this component.
     /// </summary>
@@ -70,6 +71,7 @@ public class CarSelector : MonoBehaviour
         vehiclePrice.Add("Car 4", 800);
         vehiclePrice.Add("Car 5", 1000);
         vehiclePrice.Add("Car 6", 1200);
+        buyColor = buyBtn.transform.GetComponent<Image>().color;
 
     }
 
@@ -367,8 +369,8 @@ public class CarSelector : MonoBehaviour
     void ShowPrice(int coins, int price)
     {
         Sequence sequence = DOTween.Sequence();
-        // The sequence is kept after it completes instead of being killed.
-        sequence.SetAutoKill(false);
+        // Nothing replays the sequence, so it is killed once it completes.
+        sequence.SetAutoKill(true);
 
         Debug.Log(coins + ">>>" + (coins - price));
 
@@ -413,7 +415,8 @@ public class CarSelector : MonoBehaviour
         bool isRed = true;
         int time = 3;
 
-        Color c = buyBtn.transform.GetComponent<Image>().color;
+        // The colour from Start, so a flash begun during another still ends on it.
+        Color c = buyColor;
 
         buyBtn.transform.GetComponent<Image>().color = red;
 

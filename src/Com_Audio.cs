@@ -73,8 +73,9 @@ public class Com_Audio : MonoBehaviour
             return;
         }
 
-        // Music that is turned off is only paused, not disabled.
+        // Music that is turned off is paused and its source disabled, so nothing plays it.
         BgAud.Pause();
+        BgAud.enabled = false;
     }
 
     void SetSound()

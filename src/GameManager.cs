@@ -460,9 +460,9 @@ public class GameManager : MonoBehaviour
             changeTextTime -= Time.deltaTime;
             if (changeTextTime < 0.0f)
             {
-                readyTime -= 1;
                 Com_Audio.ShotAud.PlayOneShot(Com_Audio.AC_timeDown);
                 readyTimePanel.transform.GetChild(0).GetComponent<Text>().text = (readyTime + 1).ToString();
+                readyTime -= 1;
                 changeTextTime = 0.6f;
             }
             yield return new WaitForSeconds(Time.deltaTime);

@@ -29,7 +29,9 @@ public class MusicState : MonoBehaviour {
         Com_Audio.bl_SetBgm = !Com_Audio.bl_SetBgm;
         if (Com_Audio.bl_SetBgm)
         {
-            // The music source is shared, so this toggles music for every screen.
+            // The music source is shared, so this toggles music for every screen. It is disabled
+            // when the scene loaded with music off.
+            Com_Audio.BgAud.enabled = true;
             Com_Audio.BgAud.Play();
 
             image.sprite = sprite_On;

@@ -38,9 +38,9 @@ public class NewPlayerScript : MonoBehaviour
                     Input.GetKeyDown(KeyCode.Space))
         {
             
-            // Only an exact chassis yaw of 0 picks the right turn. Any other value, including one
-            // still easing back toward 0, starts the left turn.
-            if (chasis.transform.rotation.eulerAngles.y == 0)
+            // Heading forward picks the right turn. Any other heading, right or mid-drift, starts
+            // the left turn, even while the chassis still eases back toward 0.
+            if (direction == Vector3.forward)
             {
                 StartCoroutine("RightTurnWheel");
             }

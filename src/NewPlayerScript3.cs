@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A tap sets isRotating, which turns the root about Y and leans the body parts. The flag clears
-/// once local yaw reads above 10 degrees.
+/// once local yaw reads more than 10 degrees past its yaw at the tap.
 /// </summary>
 public class NewPlayerScript3 : MonoBehaviour
 {
@@ -29,6 +29,7 @@ public class NewPlayerScript3 : MonoBehaviour
         if (Input.GetMouseButtonDown(0) ||
                     Input.GetKeyDown(KeyCode.Space))
         {
+            rotatingVector = transform.localEulerAngles;
             // Both branches set the same flag, so the current yaw does not change what a tap does.
             if (transform.eulerAngles.y == 0 )
             {
@@ -50,9 +51,8 @@ public class NewPlayerScript3 : MonoBehaviour
         }
 
         Debug.Log(transform.eulerAngles.y);
-        // Euler yaw reads in 0..360, so a slightly negative yaw reads near 360 and also stops the
-        // rotation.
-        if (transform.localEulerAngles.y>10)
+        // Each tap turns the root 10 degrees on from the yaw it had at the tap.
+        if (Mathf.DeltaAngle(rotatingVector.y, transform.localEulerAngles.y)>10)
         {
             isRotating = false;
         }
@@ -74,8 +74,8 @@ public class NewPlayerScript3 : MonoBehaviour
 
     void Straight()
     {
-        baseOfCar.transform.localEulerAngles = Vector3.up * Mathf.LerpAngle(baseOfCar.transform.eulerAngles.y , 0, 5 * Time.deltaTime);
-        chasis.transform.localEulerAngles = Vector3.forward * Mathf.LerpAngle(chasis.transform.eulerAngles.z, 0, 5 * Time.deltaTime);
+        baseOfCar.transform.localEulerAngles = Vector3.up * Mathf.LerpAngle(baseOfCar.transform.localEulerAngles.y , 0, 5 * Time.deltaTime);
+        chasis.transform.localEulerAngles = Vector3.forward * Mathf.LerpAngle(chasis.transform.localEulerAngles.z, 0, 5 * Time.deltaTime);
 
     }
 

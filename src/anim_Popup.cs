@@ -38,7 +38,7 @@ public class anim_Popup : MonoBehaviour
 		if (down)
 		{
 			transform.localScale = Vector3.MoveTowards(tr.localScale, goScale * 1f, Time.deltaTime * goScale.x * 2.5f);
-			if (transform.localScale == Vector3.one)
+			if (transform.localScale == goScale)
 			{
 				down = false;
 			}

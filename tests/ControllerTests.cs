@@ -54,6 +54,13 @@ public class ControllerTests
         Assert.Equal(drifted.z, car.transform.position.z);
         Assert.Equal(5, car.transform.position.x - drifted.x, 1);
         Assert.Equal(0, car.transform.eulerAngles.y);
+        Tap();
+        Run(1f);
+        Tap();
+        Run(0.7f);
+        drifted = car.transform.position;
+        Run(0.5f);
+        Assert.Equal(drifted.z, car.transform.position.z);
         var wall = new GameObject("Wall") { tag = "Wall" };
         wall.AddComponent<BoxCollider>().size = new Vector3(1, 4, 40);
         wall.transform.position = car.transform.position + new Vector3(1.5f, 0, 0);
@@ -102,6 +109,11 @@ public class ControllerTests
         Assert.InRange(car.transform.eulerAngles.y, 10, 10.2f);
         Assert.True(car.chasis.transform.localEulerAngles.z > 1);
         Assert.True(car.transform.position.z > 11);
+        Run(2f);
+        Assert.InRange(car.baseOfCar.transform.localEulerAngles.y, 0, 0.01f);
+        Tap();
+        Run(1.5f);
+        Assert.InRange(car.transform.eulerAngles.y, 20, 20.3f);
     }
 
     [Fact]
@@ -123,6 +135,14 @@ public class ControllerTests
         for (int i = 0; i < 30; i++) { Host.Step(Game.Frame); largest = Mathf.Clamp(popup.localScale.x, largest, 9); }
         Assert.InRange(largest, 1.15f, 1.2f);
         Assert.Equal(Vector3.one, popup.localScale);
+        var large = new GameObject("Large");
+        large.transform.localScale = Vector3.one * 2;
+        large.AddComponent<anim_Popup>();
+        game.Run(0.5f);
+        Assert.Equal(Vector3.one * 2, large.transform.localScale);
+        large.transform.localScale = Vector3.one;
+        game.Run(0.1f);
+        Assert.Equal(Vector3.one, large.transform.localScale);
     }
 
     [Fact]

@@ -34,11 +34,13 @@ public class MenuTests
         Com_Audio.bl_SetBgm = Com_Audio.bl_SetSounds = Com_Audio.bl_SetVib = true;
         var again = new Game(folder: game.Folder);
         Assert.False(Com_Audio.bl_SetBgm || Com_Audio.bl_SetSounds || Com_Audio.bl_SetVib);
-        Assert.False(Com_Audio.ShotAud.enabled);
+        Assert.False(Com_Audio.ShotAud.enabled || Com_Audio.BgAud.enabled);
         again.Click("Settings");
         Assert.All(new[] { "Music", "Sound", "Vibrate" }, b => Assert.Equal("off", Game.Find(b).GetComponent<Image>().sprite.name));
         again.Click("Vibrate");
         Assert.Equal("on", Game.Find("Vibrate").GetComponent<Image>().sprite.name);
+        again.Click("Music");
+        Assert.True(Com_Audio.BgAud.isPlaying);
     }
 
     [Fact]
@@ -328,7 +330,7 @@ public class MenuTests
         Assert.True(util.ShowRate(popup));
         game.Click("Yes");
         Assert.Equal(AdType.Active_showRate, raised);
-        Assert.NotEqual(0, Count(game, "actionCode:1201"));
+        Assert.Equal(1, Count(game, "actionCode:1201"));
         Assert.False(popup.gameObject.activeSelf);
         PlayerPrefs.SetInt("rate_reqcount", 10);
         Assert.False(util.ShowRate(popup));

@@ -2,6 +2,7 @@
 // UnityEngine.EventSystems (an event system whose UI raycast finds nothing) and
 // UnityEngine.SceneManagement (LoadScene asks the host's builder for the scene at the end of the frame).
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -9,12 +10,15 @@ namespace UnityEngine.Events
 
     public class UnityEvent
     {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
-        public void AddListener(UnityAction call) => listeners.Add(call);
+        // Those the scene sets as it loads (the inspector's) run first and stay; RemoveAllListeners
+        // takes only those added at run time.
+        readonly List<UnityAction> persistent = new List<UnityAction>(), listeners = new List<UnityAction>();
+        public void AddListener(UnityAction call) => (Engine.loading ? persistent : listeners).Add(call);
+        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke()
         {
             // As in Unity, a listener's exception is logged and the others still run.
-            foreach (UnityAction a in listeners.ToArray())
+            foreach (UnityAction a in persistent.Concat(listeners).ToArray())
                 try { a(); }
                 catch (System.Exception e) { Debug.LogException(e); }
         }

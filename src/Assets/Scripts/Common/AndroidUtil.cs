@@ -51,6 +51,7 @@ namespace Assets.Scripts.Common
                             comment.gameObject.SetActive(true);
                             Debug.Log(comment.gameObject.activeSelf);
 
+                            comment.Find("Comment/Yes").GetComponent<Button>().onClick.RemoveAllListeners();
                             comment.Find("Comment/Yes").GetComponent<Button>().onClick.AddListener(() =>  //好评弹框中允许按钮监听事件
                             {
                                 callAndroid(ACTION_RATE); // 进入应用商店评论
@@ -63,6 +64,7 @@ namespace Assets.Scripts.Common
                                 PlayerPrefs.SetInt("isShow", isshow); //设置只能弹出一次
 
                             });
+                            comment.Find("Comment/No").GetComponent<Button>().onClick.RemoveAllListeners();
                             comment.Find("Comment/No").GetComponent<Button>().onClick.AddListener(() => //好评弹框中取消按钮监听事件
                             {
                                 comment.gameObject.SetActive(false);     //取消弹框
@@ -103,7 +105,7 @@ namespace Assets.Scripts.Common
                     {
                         // While the rating panel is up, the result ad is requested with native off
                         // and top 0. The return also skips the success log below.
-                        activityObj.Call("showResultAd", false, 0);
+                        activityObj.Call("showResultAd", false, 0f);
                         return;
                     }
                     else
