@@ -19,8 +19,8 @@ public class CameraFollow : MonoBehaviour
 
     void FixedUpdate()
     {
-        // While the settings panel is open the camera stays frozen.
-        if (GameManager.isSettingsPanelOpen) {
+        // While the shop is open the camera stays frozen.
+        if (GameManager.isShopOpen) {
             return;
         }
         

@@ -52,7 +52,7 @@ public class GameManager : MonoBehaviour
     private float readyTime1 = 3;
 
     private int num;
-    public static bool isSettingsPanelOpen = false;
+    public static bool isShopOpen = false;
     public Camera ShopCamera;
     public Transform Comment;
     LastPlayerScript playerScript;
@@ -161,7 +161,7 @@ public class GameManager : MonoBehaviour
     {
 
         // Set while the shop is open, freezing all game-state checks.
-        if (isSettingsPanelOpen)
+        if (isShopOpen)
         {
             return;
         }
@@ -254,7 +254,7 @@ public class GameManager : MonoBehaviour
 
     public void CarSelectorOpen()
     {
-        isSettingsPanelOpen = true;
+        isShopOpen = true;
         ShopCamera.gameObject.SetActive(true);
         mainMenu.SetActive(false);
         settings.SetActive(false);
@@ -285,7 +285,7 @@ public class GameManager : MonoBehaviour
         playerManager.GetComponent<PlayerManager>().PlayerInstantiate();
 
         GameSetting.escapeType = EscapeType.Ready;
-        isSettingsPanelOpen = false;
+        isShopOpen = false;
         if (!AndroidUtil._isAudit)
         {
             int rate = Random.Range(0, 100);

@@ -68,9 +68,8 @@ public class GameSetting : MonoBehaviour {
             case EscapeType.Setup:
                 escapeType = EscapeType.Ready;
                 GM.SettingsClose();
-                // Cleared here as well as by SettingsClose, so the settings panel is not treated
-                // as open afterwards.
-                GameManager.isSettingsPanelOpen = false;
+                // Only the shop sets this flag; closing the settings clears it too.
+                GameManager.isShopOpen = false;
 
                 if (!AndroidUtil._isAudit)
                 {

@@ -27,7 +27,7 @@ public class Game
         Host.Reset();
         // The game's static fields as a new process has them.
         Host.Platform = RuntimePlatform.LinuxPlayer;
-        GameManager.isSettingsPanelOpen = false;
+        GameManager.isShopOpen = false;
         GameSetting.escapeType = EscapeType.Ready;
         Com_Fade.bl_darkToLight = false;
         typeof(Com_Fade).GetField("bl_aktiv", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);

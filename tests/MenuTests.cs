@@ -87,7 +87,7 @@ public class MenuTests
         game.Click("Close");
         Assert.Equal("Car3(Clone)", Game.Player.name);
         Assert.Single(GameObject.FindGameObjectsWithTag("Player"));
-        Assert.False(GameManager.isSettingsPanelOpen);
+        Assert.False(GameManager.isShopOpen);
         Assert.Equal("400", TextOf("Coins").text);
     }
 
@@ -130,7 +130,7 @@ public class MenuTests
         Host.Key(KeyCode.Escape);
         game.Run(0.1f);
         Assert.True(Game.Manager.mainMenu.activeSelf && !Game.Manager.carSelector.activeSelf);
-        Assert.False(GameManager.isSettingsPanelOpen);
+        Assert.False(GameManager.isShopOpen);
         Assert.Equal(EscapeType.Ready, GameSetting.escapeType);
 
         GameManager first = Game.Manager;
