@@ -49,9 +49,9 @@ public class GameManager : MonoBehaviour
     public bool resurgence = true;
     private bool theGameJustOverOnce = true;
     private float readyTime = 2;
-    private float readyTime1 = 3;
+    private float resurgenceTime = 3;
 
-    private int num;
+    private int levelIndex;
     public static bool isShopOpen = false;
     public Camera ShopCamera;
     public Transform Comment;
@@ -127,7 +127,7 @@ public class GameManager : MonoBehaviour
                 levels[j].SetActive(false);
             }
             levels[random].SetActive(true);
-            num = random;
+            levelIndex = random;
         }
         else
         {
@@ -137,8 +137,9 @@ public class GameManager : MonoBehaviour
             }
             // Needs levels to hold at least as many entries as the stored level number.
             levels[PlayerPrefs.GetInt("Current Level") - 1].SetActive(true);
-            // num indexes levelLength, so the two arrays must line up with the active level.
-            num = PlayerPrefs.GetInt("Current Level") - 1;
+            // levelIndex indexes levelLength, so the two arrays must line up with the active
+            // level.
+            levelIndex = PlayerPrefs.GetInt("Current Level") - 1;
         }
 
         currentLevelText.text = PlayerPrefs.GetInt("Current Level").ToString();
@@ -188,11 +189,11 @@ public class GameManager : MonoBehaviour
         {
             // Progress fills at levelLength per second while driving, five times faster after a
             // win.
-            level.value += levelLength[num] * Time.deltaTime;
+            level.value += levelLength[levelIndex] * Time.deltaTime;
         }
         else if (win)
         {
-            level.value += levelLength[num] * Time.deltaTime * 5f;
+            level.value += levelLength[levelIndex] * Time.deltaTime * 5f;
             Debug.Log("win");
         }
     }
@@ -299,7 +300,7 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Repeats Start's level choice without updating num or the level text.
+    /// Repeats Start's level choice without updating levelIndex or the level text.
     /// </summary>
     public void InitScene()
     {
@@ -477,8 +478,8 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Counts 3 down to 0 once a second and then disables the ad button. readyTime1 is never reset,
-    /// so a second run ends at once.
+    /// Counts 3 down to 0 once a second and then disables the ad button. resurgenceTime is never
+    /// reset, so a second run ends at once.
     /// </summary>
     IEnumerator ResurgenceCountDown()
     {
@@ -489,14 +490,14 @@ public class GameManager : MonoBehaviour
             if (changeTextTime < 0.0f)
             {
                 Com_Audio.ShotAud.PlayOneShot(Com_Audio.AC_timeDown2);
-                countDownText.text = Mathf.Ceil(readyTime1).ToString();
-                readyTime1 -= 1;
+                countDownText.text = Mathf.Ceil(resurgenceTime).ToString();
+                resurgenceTime -= 1;
 
                 changeTextTime = 1.0f;
             }
 
             yield return new WaitForSeconds(Time.deltaTime);
-        } while (readyTime1 >= 0.0f);
+        } while (resurgenceTime >= 0.0f);
         adButton.interactable = false;
         Com_Audio.ShotAud.PlayOneShot(Com_Audio.AC_failed);
     }
