@@ -4,8 +4,8 @@ using UnityEngine.UI;
 using DG.Tweening;
 
 /// <summary>
-/// Full-screen overlay. It fades to black to load scene s, or fades dark then light in place when
-/// bl_darkToLight is set. Both share col and bl_forward.
+/// Full-screen overlay. It fades to black to load scene sceneIndex, or fades dark then light in
+/// place when bl_darkToLight is set. Both share col and bl_forward.
 /// </summary>
 public class Com_Fade : MonoBehaviour
 {
@@ -18,7 +18,7 @@ public class Com_Fade : MonoBehaviour
     /// </summary>
     static bool bl_aktiv = true;//淡入淡出动画结束的标志
     public static bool bl_darkToLight = false;//失败后收到看广告弹窗，看完变亮
-    private static int s;//点击按钮跳转到场景索引
+    private static int sceneIndex;//点击按钮跳转到场景索引
 
 
     // Start is called before the first frame update
@@ -32,7 +32,7 @@ public class Com_Fade : MonoBehaviour
 
     public static void SetScene(int scene)
     {
-        s = scene;
+        sceneIndex = scene;
         bl_aktiv = true;
     }
     // Update is called once per frame
@@ -49,7 +49,7 @@ public class Com_Fade : MonoBehaviour
                 {
                     bl_forward = false;
 
-                    SceneManager.LoadScene(s);
+                    SceneManager.LoadScene(sceneIndex);
                 }
             }
             else

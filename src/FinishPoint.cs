@@ -4,12 +4,12 @@ using UnityEngine;
 /// Counts every collider entering the trigger and records the player's arrival order.
 /// </summary>
 public class FinishPoint : MonoBehaviour {
-    int i;
+    int arrivals;
     public int player;
 
 	// Use this for initialization
 	void Start () {
-        i = 0;
+        arrivals = 0;
     }
 	
 	// Update is called once per frame
@@ -19,8 +19,8 @@ public class FinishPoint : MonoBehaviour {
     void OnTriggerEnter(Collider other)
     {
         // Counted before the tag check, so any earlier arrival pushes the player's place above 1.
-        i++;
+        arrivals++;
         if (other.gameObject.tag == "Player")
-            player = i;
+            player = arrivals;
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 public class WheelskidEnemy : MonoBehaviour {
 
     private Skidmarks skidMarkController;
-    private AICarScript player;
+    private AICarScript car;
     [SerializeField]
     private float intensityModifier = 1.5f;
 
@@ -12,12 +12,12 @@ public class WheelskidEnemy : MonoBehaviour {
     void Start () {
         skidMarkController = (Skidmarks)FindObjectOfType(typeof(Skidmarks));
         // The car this wheel belongs to.
-        player = GetComponentInParent<AICarScript>();
+        car = GetComponentInParent<AICarScript>();
 	}
 
     void LateUpdate()
     {
-        float intensity = player.SideSlipAmount();
+        float intensity = car.SideSlipAmount();
         if (intensity < 0)
             intensity = -intensity;
         // Above 0.2 slip, the current mark is extended with intensity scaled by the modifier, e.g.
