@@ -32,10 +32,10 @@ public class CameraFollow : MonoBehaviour
             // rotate90 on the player switches to the after-turn offset.
             if (GameObject.FindGameObjectWithTag("Player").GetComponent<LastPlayerScript>().rotate90)
             {
-                Vector3 desiredPosition2 = target.position + afterRotateOffset;
+                Vector3 desiredPosition = target.position + afterRotateOffset;
                 // A fixed 0.125 closes 12.5% of the gap per physics step: 8 units away becomes 7.
-                Vector3 smoothedPosition2 = Vector3.Lerp(transform.position, desiredPosition2, smoothSpeed);
-                transform.position = smoothedPosition2;
+                Vector3 smoothedPosition = Vector3.Lerp(transform.position, desiredPosition, smoothSpeed);
+                transform.position = smoothedPosition;
             }
             else {
                 Vector3 desiredPosition = target.position + afterStartoffset;
