@@ -42,7 +42,7 @@ public class Com_Audio : MonoBehaviour
         BgAud = _bgAud;
         ShotAud = _shotAud;
         // Must come before SetBgm and SetSound, which read the flags it loads.
-        LoadPlayerPres();
+        LoadPlayerPrefs();
         SetBgm();
         SetSound();
     }
@@ -96,7 +96,7 @@ public class Com_Audio : MonoBehaviour
     }
 
 
-    public void LoadPlayerPres()
+    public void LoadPlayerPrefs()
     {
         // A missing key reads as 1, so every setting starts on.
         bl_SetVib = (PlayerPrefs.GetInt("Vib", 1) == 1 ? true : false);
