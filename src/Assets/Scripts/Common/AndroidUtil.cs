@@ -17,7 +17,7 @@ namespace Assets.Scripts.Common
         public bool ShowRate(Transform comment)
         {
             bool flag = false;
-            int adShowCount = PlayerPrefs.GetInt("showRateCount", 0);
+            int rateShowCount = PlayerPrefs.GetInt("showRateCount", 0);
             int reqCount = PlayerPrefs.GetInt("rate_reqcount", 0);
             int isshow = PlayerPrefs.GetInt("isShow", 0);
 
@@ -25,10 +25,10 @@ namespace Assets.Scripts.Common
             {
                 // Remote values replace the defaults of 3 only on Android. Off Android, or when
                 // the call throws, the defaults apply.
-                int index = getIntValue("rate_index", 3);
+                int index = getIntValue("rate_index", rate_index);
                 // With index 3 and interval 3, the panel is due when reqCount is 4, 7, 10 and so
                 // on: above 3, with remainder 1.
-                int interval = getIntValue("rate_interval", 3);
+                int interval = getIntValue("rate_interval", rate_interval);
 
                 //请求次数超过 rate_index 且满足间隔条件时，显示好评弹框
                 if (reqCount > index && reqCount % interval == interval - 2)
@@ -36,12 +36,12 @@ namespace Assets.Scripts.Common
                     Debug.Log("广告页面是否显示：" + isshow);
                     if (isshow == 0)
                     {
-                        adShowCount++;
-                        PlayerPrefs.SetInt("showRateCount", adShowCount);
+                        rateShowCount++;
+                        PlayerPrefs.SetInt("showRateCount", rateShowCount);
                         // Past 5 shows, isShow is set and saved so the panel is not offered again.
-                        if (adShowCount > 5)
+                        if (rateShowCount > 5)
                         {
-                            isshow = ++isshow ;
+                            ++isshow;
                             PlayerPrefs.SetInt("isShow", isshow);
                             flag = false;
                         }
@@ -60,7 +60,7 @@ namespace Assets.Scripts.Common
                                     _eventInterface(AdType.Active_showRate);
                                 }
                                 comment.gameObject.SetActive(false);
-                                isshow = ++isshow;
+                                ++isshow;
                                 PlayerPrefs.SetInt("isShow", isshow); //设置只能弹出一次
 
                             });
