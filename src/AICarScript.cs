@@ -57,7 +57,6 @@ public class AICarScript : MonoBehaviour
             }
         }
 
-        float playerSpeed = GameObject.FindGameObjectWithTag("Player").GetComponent<LastPlayerScript>().speed;
         if (started)
         {
             // The car holds still whenever the player's speed is exactly zero.

@@ -415,9 +415,6 @@ public class CarSelector : MonoBehaviour
         bool isRed = true;
         int time = 3;
 
-        // The colour from Start, so a flash begun during another still ends on it.
-        Color c = buyColor;
-
         buyBtn.transform.GetComponent<Image>().color = red;
 
         while (true)
@@ -436,7 +433,8 @@ public class CarSelector : MonoBehaviour
 
                 if (isRed)
                 {
-                    buyBtn.transform.GetComponent<Image>().color = c;
+                    // The colour from Start, so a flash begun during another still ends on it.
+                    buyBtn.transform.GetComponent<Image>().color = buyColor;
                 }
                 else
                 {

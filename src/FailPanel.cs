@@ -18,8 +18,6 @@ public class FailPanel : MonoBehaviour
     public Button suviveButton;
     public Button adSuviveButton;
 
-    int tempNumber;
-
     private void Start()
     {
     }
@@ -31,10 +29,6 @@ public class FailPanel : MonoBehaviour
             // Rounds up, so 4.3 s left shows 5. At zero, or without CountDown, the revive button
             // is disabled.
             int number = Mathf.CeilToInt(stayTime -= UnityEngine.Time.deltaTime);
-            if (!tempNumber.Equals(number))
-            {
-                tempNumber = number;
-            }
             CountDown.text = number.ToString();
         }
         else

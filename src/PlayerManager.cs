@@ -7,7 +7,7 @@ public class PlayerManager : MonoBehaviour
     {
         // The saved "Current Car" index picks the prefab. With nothing saved, GetInt returns 0,
         // the first car. An index past the array end throws.
-        GameObject Player = Instantiate(players[PlayerPrefs.GetInt("Current Car")]);
+        Instantiate(players[PlayerPrefs.GetInt("Current Car")]);
     }
 
     // Update is called once per frame
@@ -30,6 +30,6 @@ public class PlayerManager : MonoBehaviour
                 Destroy(existingPlayers[i].gameObject);
             }
         }
-        GameObject Player = Instantiate(players[PlayerPrefs.GetInt("Current Car")]);
+        Instantiate(players[PlayerPrefs.GetInt("Current Car")]);
     }
 }
