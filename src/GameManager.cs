@@ -144,14 +144,14 @@ public class GameManager : MonoBehaviour
 
         currentLevelText.text = PlayerPrefs.GetInt("Current Level").ToString();
 
-        awardCount.text = "+" + SetAward();
+        awardCount.text = "+" + GetAward();
         FindGrounds();
     }
 
     /// <summary>
     /// Reward grows 20 per level: level 3 gives 100 + 60 = 160.
     /// </summary>
-    int SetAward()
+    int GetAward()
     {
         int level = PlayerPrefs.GetInt("Current Level");
         int award = 100 + level * 20;
@@ -337,7 +337,7 @@ public class GameManager : MonoBehaviour
         explosion.SetActive(false);
 
         // "coins" is the one key for coins, shared with the shop and both result panels.
-        PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins", 200) + SetAward());
+        PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins", 200) + GetAward());
 
         // NextLevel reloads the scene, which gives the next level a fresh succeed.
         NextLevel();
